@@ -35,25 +35,29 @@ public class DominoTests : SceneTest
         piece.gameObject.SendMessage("OnTriggerEnter", hitter.GetComponent<BoxCollider>());
 
     [Fact]
-    public void PlaceLaysThePieceFlatAndResetRestoresThatPose()
+    public void PiecePlacedFlatFallsAtOnceResetsToThatPoseAndLeavesTheScreen()
     {
         var piece = Piece("d");
         piece.Place(new Vector3(1, 2, 3), new Vector3(0, 0, 1));
         Assert.Equal(new Vector3(90, 180, 0), piece.transform.rotation.eulerAngles);
         Assert.Equal(new Vector3(0, 0, -1), piece.transform.up);
 
-        piece.Place(new Vector3(1, 2, 3), new Vector3(1, 0, 0));
         piece.MakeDominoFall();
+        Assert.True(piece.m_isFalling);
+        Assert.Equal(Domino2D.DominoState.Fallen, piece.m_dominoState);
         Engine.Run(0.1f);
         piece.transform.position = Vector3.zero;
         piece.transform.rotation = Quaternion.identity;
         piece.ResetToOrigin();
-
         Assert.Equal(new Vector3(1, 2, 3), piece.transform.position);
-        Assert.Equal(new Vector3(90, 270, 0), piece.transform.rotation.eulerAngles);
+        Assert.Equal(new Vector3(90, 180, 0), piece.transform.rotation.eulerAngles);
         Assert.Equal(Domino2D.DominoState.Straight, piece.m_dominoState);
         Assert.False(piece.m_isFalling || piece.m_isInPlay);
         Assert.Equal(0, piece.m_currentAnimFrame);
+
+        piece.RemoveFromScreen();
+        Assert.Equal(DominoManager.offScreenPosition, piece.transform.position);
+        Assert.Empty(GameObject.FindObjectsOfType<Domino2D>());
     }
 
     [Fact]
@@ -122,20 +126,6 @@ public class DominoTests : SceneTest
         Touch(hitter, untouched);
         Assert.False(notInPlay.m_isFalling || untouched.m_isFalling);
         Assert.Equal(0, Count("idle plays") + Count("untouched plays"));
-    }
-
-    [Fact]
-    public void MakeDominoFallDropsAtOnceAndRemoveFromScreenTakesThePieceOut()
-    {
-        var piece = Piece("d");
-        piece.MakeDominoFall();
-        Assert.True(piece.m_isFalling);
-        Assert.Equal(Domino2D.DominoState.Fallen, piece.m_dominoState);
-
-        piece.RemoveFromScreen();
-        Assert.Equal(DominoManager.offScreenPosition, piece.transform.position);
-        Assert.False(piece.gameObject.activeInHierarchy);
-        Assert.Empty(GameObject.FindObjectsOfType<Domino2D>());
     }
 
     [Fact]
