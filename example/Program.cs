@@ -15,7 +15,7 @@ var advert = new GameObject("In-house advert");
 advert.AddComponent<UITexture>();
 var iasTexture = advert.AddComponent<IASTexture>();
 
-var tutorialObject = Child(null, "Tutorial");
+var tutorialObject = new GameObject("Tutorial");
 tutorialObject.SetActive(false);
 var row = new Domino2D[4];
 var wasFallen = new bool[row.Length];
@@ -44,10 +44,10 @@ tutorial.m_startBtnTween.enabled = false;
 
 var menu = new GameObject("Main menu").AddComponent<MainMenuActions>();
 menu.m_firstScreen = new GameObject("First screen");
-menu.m_secondScreen = Child(null, "Second screen");
+menu.m_secondScreen = new GameObject("Second screen");
 menu.m_secondScreen.SetActive(false);
 menu.m_tutorial = tutorialObject;
-menu.m_trail = Child(null, "Trail");
+menu.m_trail = new GameObject("Trail");
 menu.m_trail.SetActive(false);
 var recorder = new GameObject("Recorder").AddComponent<EveryplayManager>();
 
@@ -69,7 +69,7 @@ Press("close on the advert", AdmobAd.Instance().Close);
 static GameObject Child(GameObject parent, string name)
 {
     var go = new GameObject(name);
-    go.transform.parent = parent?.transform;
+    go.transform.parent = parent.transform;
     return go;
 }
 

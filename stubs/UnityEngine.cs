@@ -40,8 +40,9 @@ namespace UnityEngine
             foreach (var r in routines.ToArray()) if (routines.Contains(r) && r.due <= time + 1e-4f) Advance(r);
         }
 
+        // Each behaviour is checked again when its turn comes, as an earlier call may have hidden it.
         static MonoBehaviour[] Live() =>
-            objects.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray()).Where(IsLive).ToArray();
+            objects.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray()).ToArray();
 
         static bool IsLive(MonoBehaviour b) => b.enabled && b.gameObject.activeInHierarchy;
 
