@@ -53,6 +53,7 @@ public class AdManager : MonoBehaviour {
             if(m_interstitialRecieved)
             {
                 AdmobAd.Instance().ShowInterstitialAd(); 
+                m_interstitialRecieved = false;
                 InterstitialShown();
             }
             // The count resets even when no interstitial had loaded, so that turn is skipped
@@ -67,6 +68,7 @@ public class AdManager : MonoBehaviour {
         {
             m_callBack = callBack;
             AdmobAd.Instance().ShowInterstitialAd(); 
+            m_interstitialRecieved = false;
             InterstitialShown();
         }
         else
@@ -88,6 +90,7 @@ public class AdManager : MonoBehaviour {
 
     public void LoadIAS()
     {
+        IAS.OnAdReceived -= HandleOnAdReceived;
         IAS.OnAdReceived += HandleOnAdReceived;
         StartCoroutine(IAS.Instance.GetAdvert(MELRATEC.Enums.AdSize.Square));
     }

@@ -132,6 +132,7 @@ public class Domino2D : MonoBehaviour {
     /// face.
     /// </summary>
     private void ResetDominoValues() {
+        StopAllCoroutines();
         m_isInPlay = false;
         m_isFalling = false;
         m_didTurn = false;

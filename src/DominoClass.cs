@@ -75,7 +75,7 @@ public class DominoClass : MonoBehaviour {
         if (m_dominoState == DominoState.Upright) 
         {
            
-            Vector3 pos = transform.position - (transform.position - transform.forward).normalized;
+            Vector3 pos = transform.position + transform.forward;
             pos.y += m_YDif;
 
             // m_forceDamper divides the force, so it must not be zero; a value of 2 halves the

@@ -60,6 +60,8 @@ namespace UnityEngine
         // Unity stops the coroutines of an object that is deactivated or destroyed.
         internal static void StopInactive() => routines.RemoveAll(r => !r.owner.gameObject.activeInHierarchy);
 
+        internal static void StopCoroutines(MonoBehaviour owner) => routines.RemoveAll(r => r.owner == owner);
+
         // Awake runs once, when a component's object is first active in the hierarchy.
         internal static void Wake()
         {
@@ -156,6 +158,7 @@ namespace UnityEngine
     {
         internal bool awake, started;
         public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public class Transform : Component
@@ -255,8 +258,14 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public RigidbodyConstraints constraints;
-        public Vector3 velocity;
-        public void AddForceAtPosition(Vector3 force, Vector3 position) => velocity += force;
+        public Vector3 velocity, angularVelocity;
+
+        // Unit mass and inertia: the force's torque about the piece's position turns it.
+        public void AddForceAtPosition(Vector3 force, Vector3 position)
+        {
+            velocity += force;
+            angularVelocity += Vector3.Cross(position - transform.position, force);
+        }
     }
 
     [Flags]

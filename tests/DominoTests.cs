@@ -46,9 +46,11 @@ public class DominoTests : SceneTest
         Assert.True(piece.m_isFalling);
         Assert.Equal(Domino2D.DominoState.Fallen, piece.m_dominoState);
         Engine.Run(0.1f);
+        Touch(Piece("hitter"), piece);
         piece.transform.position = Vector3.zero;
         piece.transform.rotation = Quaternion.identity;
         piece.ResetToOrigin();
+        Engine.Run(0.5f);
         Assert.Equal(new Vector3(1, 2, 3), piece.transform.position);
         Assert.Equal(new Vector3(90, 180, 0), piece.transform.rotation.eulerAngles);
         Assert.Equal(Domino2D.DominoState.Straight, piece.m_dominoState);
@@ -57,7 +59,7 @@ public class DominoTests : SceneTest
 
         piece.RemoveFromScreen();
         Assert.Equal(DominoManager.offScreenPosition, piece.transform.position);
-        Assert.Empty(GameObject.FindObjectsOfType<Domino2D>());
+        Assert.DoesNotContain(piece, GameObject.FindObjectsOfType<Domino2D>());
     }
 
     [Fact]
@@ -140,6 +142,7 @@ public class DominoTests : SceneTest
 
         Engine.Step();
         piece.m_forceDamper = 2f;
+        piece.m_YDif = 0.5f;
         piece.Place(new Vector3(1, 0, 0), new Vector3(1, 0, 0));
         Assert.Equal(new Vector3(1, 0.3f, 0), piece.transform.position);
         Assert.Equal(new Vector3(1, 0, 0), piece.transform.forward);
@@ -149,6 +152,7 @@ public class DominoTests : SceneTest
         piece.MakeDominoFall(new Vector3(4, 0, 0));
         piece.MakeDominoFall(new Vector3(0, 0, 4));
         Assert.Equal(new Vector3(2, 0, 0), body.velocity);
+        Assert.Equal(new Vector3(0, 0, -1), body.angularVelocity);
         Assert.Equal(new Vector3(4, 0, 0), piece.m_lastForceDirection);
         Assert.Equal(DominoClass.DominoState.Fallen, piece.m_dominoState);
 

@@ -51,6 +51,9 @@ public class MenuTests : SceneTest
         menu.PlayGame();
         Assert.Contains("AdMob: interstitial shown", Lines);
         Assert.Equal(0, Application.loadedLevel);
+        menu.PlayGame();
+        Assert.Equal(1, Application.loadedLevel);
+        Application.loadedLevel = 0;
         AdmobAd.Instance().Close();
         Assert.Equal(1, Application.loadedLevel);
         Application.loadedLevel = 0;
@@ -74,16 +77,14 @@ public class MenuTests : SceneTest
         Assert.Equal(1, Count("AdMob: interstitial shown"));
         Assert.Contains("Analytics: External Advertisements / AdShown / Screen: MainMenu / -1", Lines);
         for (int play = 0; play < 3; play++) manager.ShowInterstitial();
-        Assert.Equal(2, Count("AdMob: interstitial shown"));
-
-        manager.m_numberOfPlaysAllowed = 0;
-        manager.ShowInterstitial();
-        manager.ShowInterstitial();
-        Assert.Equal(4, Count("AdMob: interstitial shown"));
+        Assert.Equal(1, Count("AdMob: interstitial shown"));
 
         int requests = Count("AdMob: interstitial requested");
         AdmobAd.Instance().Close();
         Assert.Equal(requests + 1, Count("AdMob: interstitial requested"));
+        manager.m_numberOfPlaysAllowed = 0;
+        manager.ShowInterstitial();
+        Assert.Equal(2, Count("AdMob: interstitial shown"));
         AdmobAd.Instance().Tap();
         Assert.Contains("Analytics: External Advertisements / AdClicked / Screen: MainMenu / -1", Lines);
     }
@@ -106,7 +107,9 @@ public class MenuTests : SceneTest
         Engine.Step();
 
         manager.LoadIAS();
+        manager.LoadIAS();
         Engine.Step();
+        Assert.Equal(2, Count("Analytics: Internal Advertisements / AdShown"));
         Assert.True(advert.gameObject.activeInHierarchy);
         Assert.NotNull(advert.GetComponent<UITexture>().mainTexture);
         Assert.Contains("Analytics: Internal Advertisements / AdShown / Screen: MainMenu / -1", Lines);
