@@ -6,33 +6,26 @@ public class Everyplay
 {
     public static readonly Everyplay SharedInstance = new Everyplay();
 
-    public bool IsRecording { get; private set; }
-    public bool IsPaused { get; private set; }
-    public bool HasRecording { get; private set; }
+    bool isRecording, hasRecording;
 
     public void StartRecording()
     {
-        IsRecording = true;
-        IsPaused = false;
+        isRecording = true;
         Debug.Log("Everyplay: recording started");
     }
 
-    public void PauseRecording()
-    {
-        IsPaused = IsRecording;
-        Debug.Log("Everyplay: recording paused");
-    }
+    public void PauseRecording() => Debug.Log("Everyplay: recording paused");
 
     public void StopRecording()
     {
-        HasRecording = IsRecording;
-        IsRecording = IsPaused = false;
+        hasRecording = isRecording;
+        isRecording = false;
         Debug.Log("Everyplay: recording stopped");
     }
 
     public void PlayLastRecording() =>
-        Debug.Log(HasRecording ? "Everyplay: playing the last recording" : "Everyplay: no recording to play");
+        Debug.Log(hasRecording ? "Everyplay: playing the last recording" : "Everyplay: no recording to play");
 
     public void ShowSharingModal() =>
-        Debug.Log(HasRecording ? "Everyplay: sharing the last recording" : "Everyplay: no recording to share");
+        Debug.Log(hasRecording ? "Everyplay: sharing the last recording" : "Everyplay: no recording to share");
 }
