@@ -214,8 +214,7 @@ public class Domino2D : MonoBehaviour {
     {
         // The integer Range excludes its upper bound, so any index is valid, but the array must
         // not be empty.
-        int r = Random.Range(0, m_FallenPieces.Length);
-        return m_FallenPieces[r];
+        return m_FallenPieces[Random.Range(0, m_FallenPieces.Length)];
     }
 
     private void ChangeBoxColliderValues(bool straight) 
